@@ -39,7 +39,7 @@ namespace AldaVio.GlobalDataAccess
 		{
 			// The tombstone is recorded only when the entity belongs to a collection; a standalone
 			// entity, such as the one built in Delete, is deleted with no tombstone.
-			OutputsCollection thisCollection = ((OutputsCollection)((esEntity)this).GetCollection());
+			OutputsCollection thisCollection = (OutputsCollection)this.GetCollection();
 			if (thisCollection != null)
 			{
 				OutputsTombstones tombstone = thisCollection.GetTombstonesCollection().AddNew();
